@@ -31,7 +31,7 @@ public class GameMainPanel : MonoBehaviour
         m_TxtLeftMineCount.text = m_LeftMineCount.ToString();
     }
 
-    public void StartPassTimer(ArchiveMgr.Archive archive)
+    public void StartPassTimer(ArchiveMgr.Archive archive = null)
     {
         StopPassTimer();
         m_PassTimerCo = StartCoroutine(PlayTimer(archive));
