@@ -235,12 +235,11 @@ public class BtnItem : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
 		}
 		else if(itemStatus == EItemStatus.eMark)
 		{
-			// This uses the toggling overload.
-			MarkFlag();
+			MarkFlag(true);
 		}
 		else if(itemStatus == EItemStatus.eTip)
 		{
-			MarkTip();
+			MarkTip(true);
 		}
 		else
 		{

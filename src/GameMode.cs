@@ -53,7 +53,7 @@ public class GameMode : MonoBehaviour
 
     /// <summary>
     /// Every Init rebuilds the undo table. Counts depend only on difficulty, not board size: Junior
-    /// 0, Senior 1, Expert 2.
+    /// 0, Senior 1, Expert 2, Customer 0.
     /// </summary>
     public void Init(EGameMode gameMode, int xLen, int yLen, int mineCount)
     {
@@ -65,6 +65,7 @@ public class GameMode : MonoBehaviour
 		m_PullBackCount.Add(EGameMode.Junior, 0);
 		m_PullBackCount.Add(EGameMode.Senior, 1);
 		m_PullBackCount.Add(EGameMode.Expert, 2);
+		m_PullBackCount.Add(EGameMode.Customer, 0);
     }
 
 	public int GetPullBackCount(EGameMode gameMode)
