@@ -28,8 +28,8 @@ namespace UnityEngine
         internal static AsyncOperation sceneLoad;
         internal static bool building, quit;
 
-        /// <summary>Frames pause to keep real time (the console runner); tests run them at once.</summary>
-        public static bool RealTime;
+        // Frames pause to keep real time in the console runner; tests run them at once.
+        static bool realTime;
 
         public static bool HasQuit => quit;
 
@@ -56,7 +56,7 @@ namespace UnityEngine
         /// <summary>Reads commands until the input ends or Application.Quit, playing frames between them.</summary>
         public static void Run(TextReader input)
         {
-            RealTime = true;
+            realTime = true;
             var lines = new ConcurrentQueue<string>();
             bool ended = false;
             new Thread(() =>
@@ -166,7 +166,7 @@ namespace UnityEngine
         }
 
         /// <summary>Every active object (or those under NAME), one a line, indented by depth.</summary>
-        public static string Show(string name = null)
+        static string Show(string name)
         {
             var text = new StringBuilder();
             GameObject[] tops = name == null ? roots.ToArray() : new[] { Find(name) ?? throw new ArgumentException("no active object " + name) };
@@ -192,12 +192,12 @@ namespace UnityEngine
             go.transform.children.ForEach(child => Print(text, child.gameObject, depth + 1));
         }
 
-        public static void Frames(float seconds)
+        static void Frames(float seconds)
         {
             for (int count = (int)Math.Round(seconds / FrameTime); count > 0 && !quit; count--)
             {
                 Frame();
-                if (RealTime)
+                if (realTime)
                 {
                     Thread.Sleep(16);
                 }

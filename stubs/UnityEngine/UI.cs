@@ -187,8 +187,6 @@ namespace UnityEngine.UI
     {
         public enum Constraint
         {
-            Flexible = 0,
-            FixedColumnCount = 1,
             FixedRowCount = 2,
         }
 
