@@ -142,8 +142,7 @@ public class GameJobs : Play
         Assert.NotSame(map, Map);
 
         map = Map;
-        int mine = Enumerable.Range(0, 81).First(i => map.IsMine(i / 9, i % 9));
-        Cmd($"click Item_{mine / 9}_{mine % 9}");
+        ClickAMine();
         Cmd("click BtnNewGame");
         Assert.False(Shown("ResetConfirmPanel"));
         Assert.NotSame(map, Map);

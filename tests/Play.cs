@@ -53,6 +53,14 @@ public abstract class Play
         Cmd("click Btn" + mode);
     }
 
+    protected static void ClickAMine()
+    {
+        MineMap map = Map;
+        int rows = map.VerticalCount;
+        int mine = Enumerable.Range(0, map.HorizontalCount * rows).First(i => map.IsMine(i / rows, i % rows));
+        Cmd($"click Item_{mine / rows}_{mine % rows}");
+    }
+
     /// <summary>Opens every safe tile of the fixed board: a flood, then those that no flood reaches.</summary>
     protected static void Win()
     {

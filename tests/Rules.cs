@@ -72,9 +72,7 @@ public class Rules : Play
         Cmd("type IFmineCount 12");
         Cmd("click CustomerPanel/BtnConfirm");
         Assert.False(Shown("TxtPullBackCount"));
-        MineMap map = Map;
-        int mine = Enumerable.Range(0, 80).First(i => map.IsMine(i / 8, i % 8));
-        Cmd($"click Item_{mine / 8}_{mine % 8}");
+        ClickAMine();
         string time = Text("TxtPassTime");
         Cmd("wait 2");
         Assert.Equal(time, Text("TxtPassTime"));
