@@ -96,14 +96,13 @@ namespace UnityEngine
         {
             string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             string Arg(int index) => words.Length > index ? words[index] : null;
-            GameObject Target() => Find(Arg(1)) ?? throw new ArgumentException("no active object " + Arg(1));
             string shown = "";
             switch (Arg(0))
             {
                 case null:
                     return shown;
                 case "click":
-                    GameObject clicked = Target();
+                    GameObject clicked = Required(Arg(1));
                     var click = new PointerEventData();
                     if (Arg(2) != null)
                     {
@@ -113,14 +112,14 @@ namespace UnityEngine
                     Up(clicked, click);
                     break;
                 case "hold":
-                    GameObject held = Target();
+                    GameObject held = Required(Arg(1));
                     var hold = new PointerEventData();
                     Down(held, hold);
                     Frames(float.Parse(Arg(2), CultureInfo.InvariantCulture));
                     Up(held, hold);
                     break;
                 case "type":
-                    Target().GetComponent<InputField>().text = Arg(2) ?? "";
+                    Required(Arg(1)).GetComponent<InputField>().text = Arg(2) ?? "";
                     break;
                 case "key":
                     keysDelivered.Add(Enum.Parse<KeyCode>(Arg(1), true));
@@ -140,6 +139,8 @@ namespace UnityEngine
 
         /// <summary>The first active object of that name, or of a path a/b/c ending there.</summary>
         public static GameObject Find(string path) => roots.ToArray().Select(go => Find(go, go.name, path)).FirstOrDefault(go => go is not null);
+
+        static GameObject Required(string path) => Find(path) ?? throw new ArgumentException("no active object " + path);
 
         static GameObject Find(GameObject go, string at, string path)
         {
@@ -169,7 +170,7 @@ namespace UnityEngine
         static string Show(string name)
         {
             var text = new StringBuilder();
-            GameObject[] tops = name == null ? roots.ToArray() : new[] { Find(name) ?? throw new ArgumentException("no active object " + name) };
+            GameObject[] tops = name == null ? roots.ToArray() : new[] { Required(name) };
             foreach (GameObject top in tops)
             {
                 Print(text, top, 0);
