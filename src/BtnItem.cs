@@ -185,6 +185,12 @@ public class BtnItem : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
+		// A press held long enough to send the right-click code is not a click as well.
+		if (m_LongPressed)
+		{
+			return;
+		}
+
 		if (eventData.button == PointerEventData.InputButton.Left)
 		{
 			OnBtnItemClick(0);
@@ -248,9 +254,11 @@ public class BtnItem : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
 	}
 
 	Coroutine m_PointerCo;
+	bool m_LongPressed;
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
+		m_LongPressed = false;
 		if(m_PointerCo != null)
 		{
 			// Restarting the timer keeps only one long press pending.
@@ -289,6 +297,7 @@ public class BtnItem : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
 	IEnumerator DelayMarkFlag()
 	{
 		yield return new WaitForSeconds(1f);
+		m_LongPressed = true;
 		OnBtnItemClick(1);
 	}
 }

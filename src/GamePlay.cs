@@ -449,7 +449,7 @@ public class GamePlay : MonoBehaviour
         }
         else if (aroundFlagCount >= count)
         {
-            for (int i = 0; i < closedCoordLst.Count; i++)
+            for (int i = 0; i < closedCoordLst.Count && m_CurStatus == EGameStatus.Start; i++)
             {
                 Vector2 temp = closedCoordLst[i];
                 if (!OpenItem((int)temp.x, (int)temp.y))
@@ -654,7 +654,7 @@ public class GamePlay : MonoBehaviour
         }
 
         //剩余的“未知”与地雷数一致时，即为通关
-        return closeCount <= GameMode.Instance.MineCount;
+        return closeCount <= m_MineMap.GetMineCount();
     }
 
     private void OpenFirstEmptyItem()
@@ -728,7 +728,21 @@ public class GamePlay : MonoBehaviour
     {
         m_CurStatus = EGameStatus.Start;
 
+        int curRows = m_CurRows;
+        int curLines = m_CurLines;
         m_MineMap = GetNewMap();
+
+        //存档的棋盘大小与新地图不同时，重建按钮
+        if (curRows != m_CurRows || curLines != m_CurLines)
+        {
+            for (int i = 0; i < m_ItemLst.Count; i++)
+            {
+                Destroy(m_ItemLst[i].gameObject);
+            }
+            m_ItemLst.Clear();
+            InitMineAreaNode(m_MineMap.HorizontalCount, m_MineMap.VerticalCount);
+            UpdateMineAreaSize(m_CurRows, m_CurLines);
+        }
 
         for (int i = 0; i < m_ItemLst.Count; i++)
         {
@@ -832,9 +846,9 @@ public class GamePlay : MonoBehaviour
     /// </summary>
     private void OpenMap()
     {
-        m_MineMap = GetNewMap();
+        MineMap mineMap = new MineMap(m_CurLines, m_CurRows, GameMode.Instance.MineCount);
 
-        Debug.LogFormat("{0}", m_MineMap.ToString());
+        Debug.LogFormat("{0}", mineMap.ToString());
     }
 
     public void PullBack()

@@ -50,6 +50,11 @@ public class MineMap
         Generate();
     }
 
+	public int GetMineCount()
+	{
+		return m_MineCount;
+	}
+
 	public int GetItemValue(int x, int y)
     {
         return m_Map[x, y];
@@ -110,7 +115,7 @@ public class MineMap
 
 			// Each cell is swapped, from last to first, with a random cell at index 0..ii, in the
 			// same column-major numbering.
-			int randValue = (int)(UnityEngine.Random.value * ii);
+			int randValue = UnityEngine.Random.Range(0, ii + 1);
 			int x1 = randValue / m_VerticalCount;
 			int y1 = randValue % m_VerticalCount;
 			int tempValue = m_Map[x0, y0];

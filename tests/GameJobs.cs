@@ -46,6 +46,8 @@ public class GameJobs : Play
         Cmd("click Item_4_4 middle");
         Assert.False(Tile(4, 4).IsTip());
         Assert.Equal("9", Text("TxtLeftMineCount"));
+        Cmd("hold Item_3_3 1.2");
+        Assert.False(Tile(3, 3).IsMark() || Tile(3, 3).IsOpen());
 
         Cmd("click TogFlag");
         Cmd("click Item_5_5");
@@ -85,7 +87,11 @@ public class GameJobs : Play
     public void WinShowsPanelRecordsAndStartsAnew()
     {
         StartBoard(EGameMode.Junior, 0, 61);
-        Win();
+        // The quick open's first tile floods the rest of the board, the other tiles it would open too.
+        foreach (string tile in new[] { "1_0", "6_8", "8_8", "0_0 right", "1_0" })
+        {
+            Cmd("click Item_" + tile);
+        }
         Assert.Equal("初级", Text("WinPanel/Mode"));
         Assert.Equal("1分1秒", Text("WinPanel/Time"));
         Assert.True(Shown("NewLog"));
@@ -132,7 +138,14 @@ public class GameJobs : Play
     [Fact]
     public void NewGameAsksWhileRunning()
     {
-        StartBoard(EGameMode.Junior, 0);
+        // A custom game of another size and mine count resumes the saved 9x9 board, which wins only with its own 10 mines left.
+        StartBoard(EGameMode.Customer, 0);
+        Cmd("type IFxLen 12");
+        Cmd("type IFyLen 12");
+        Cmd("type IFmineCount 20");
+        Cmd("click CustomerPanel/BtnConfirm");
+        Cmd("click Item_4_3");
+        Assert.False(Shown("WinPanel"));
         MineMap map = Map;
         Cmd("click BtnNewGame");
         Cmd("click ResetConfirmPanel/BtnCancel");
@@ -140,6 +153,7 @@ public class GameJobs : Play
         Cmd("click BtnNewGame");
         Cmd("click ResetConfirmPanel/BtnConfirm");
         Assert.NotSame(map, Map);
+        Assert.True(Shown("Item_11_11"));
 
         map = Map;
         ClickAMine();
@@ -202,8 +216,9 @@ public class GameJobs : Play
         Console.SetOut(log);
         Cmd("key Space");
         Console.SetOut(console);
-        Assert.NotSame(map, Map);
-        Assert.Contains(Map.ToString(), log.ToString());
+        Assert.Same(map, Map);
+        Assert.Contains("9,9|[", log.ToString());
+        Assert.DoesNotContain(map.ToString(), log.ToString());
     }
 
     [Fact]
