@@ -43,7 +43,18 @@ public class CustomerPanel : MonoBehaviour
             return;
         }
 
-        GameMode.Instance.Init(EGameMode.Customer, int.Parse(m_IFxLen.text),int.Parse(m_IFyLen.text),int.Parse(m_IFmineCount.text));
+        int xLen, yLen, mineCount;
+        if (!int.TryParse(m_IFxLen.text, out xLen) || !int.TryParse(m_IFyLen.text, out yLen) || !int.TryParse(m_IFmineCount.text, out mineCount))
+        {
+            return;
+        }
+
+        if (xLen <= 0 || yLen <= 0 || mineCount > xLen * yLen)
+        {
+            return;
+        }
+
+        GameMode.Instance.Init(EGameMode.Customer, xLen, yLen, mineCount);
         SceneManager.LoadSceneAsync("GamePlay");
     }
 

@@ -135,5 +135,6 @@ public class SelectMode : MonoBehaviour
         uwr.downloadHandler = downloadTexture;
         yield return uwr.SendWebRequest();
         callback(downloadTexture.texture);
+        uwr.Dispose();
     }
 }

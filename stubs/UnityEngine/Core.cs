@@ -71,7 +71,7 @@ namespace UnityEngine
     {
         static System.Random random = new System.Random();
 
-        public static float value => (float)random.NextDouble();
+        public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
 
         public static void InitState(int seed) => random = new System.Random(seed);
     }

@@ -50,5 +50,10 @@ namespace UnityEngine.Networking
             });
             return operation;
         }
+
+        public void Dispose()
+        {
+            downloadHandler = null;
+        }
     }
 }
