@@ -54,7 +54,7 @@ public class BtnItem : MonoBehaviour, IPointerClickHandler, IPointerDownHandler,
 	/// </summary>
 	public void ShowMineCount(string content)
 	{
-		m_MineCount.text = content.ToString();
+		m_MineCount.text = content;
 
 		m_MineCount.gameObject.SetActive(true);
 		m_MineImg.gameObject.SetActive(false);

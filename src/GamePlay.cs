@@ -171,7 +171,7 @@ public class GamePlay : MonoBehaviour
 
         m_CurRows = Mathf.Min(m_CurRows, GameMode.Instance.YLen);
 
-        m_CurLines = Mathf.CeilToInt((float)(GameMode.Instance.XLen * GameMode.Instance.YLen) / (float)m_CurRows);
+        m_CurLines = Mathf.CeilToInt((float)(GameMode.Instance.XLen * GameMode.Instance.YLen) / m_CurRows);
     }
 
     private void UpdateMineAreaSize(int rows, int lines)
