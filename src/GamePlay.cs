@@ -35,7 +35,7 @@ public class GamePlay : MonoBehaviour
 
 
     private int m_CurRows;
-    private int m_CurLines;
+    private int m_CurColumns;
 
 
     private void Awake()
@@ -111,7 +111,7 @@ public class GamePlay : MonoBehaviour
         m_MineMap = archive.Map;
 
         m_CurRows = m_MineMap.VerticalCount;
-        m_CurLines = m_MineMap.HorizontalCount;
+        m_CurColumns = m_MineMap.HorizontalCount;
 
         InitMineAreaNode(m_MineMap.HorizontalCount, m_MineMap.VerticalCount);
 
@@ -138,7 +138,7 @@ public class GamePlay : MonoBehaviour
     {
         m_MineMap = GetNewMap();
         InitMineAreaNode(m_MineMap.HorizontalCount, m_MineMap.VerticalCount);
-        UpdateMineAreaSize(m_CurRows, m_CurLines);
+        UpdateMineAreaSize(m_CurRows, m_CurColumns);
 
         m_GameMainPanel.StartPassTimer();
         m_GameMainPanel.UpdateLeftMineCount(GameMode.Instance.MineCount);
@@ -151,13 +151,13 @@ public class GamePlay : MonoBehaviour
 
     private MineMap GetNewMap()
     {
-        CalcRowAndLine();
+        CalcRowAndColumn();
 
-        return new MineMap(m_CurLines, m_CurRows, GameMode.Instance.MineCount);
+        return new MineMap(m_CurColumns, m_CurRows, GameMode.Instance.MineCount);
     }
 
 
-    private void CalcRowAndLine()
+    private void CalcRowAndColumn()
     {
         float height = (m_GLGMineArea.transform.parent as RectTransform).rect.height;
 
@@ -171,17 +171,17 @@ public class GamePlay : MonoBehaviour
 
         m_CurRows = Mathf.Min(m_CurRows, GameMode.Instance.YLen);
 
-        m_CurLines = Mathf.CeilToInt((float)(GameMode.Instance.XLen * GameMode.Instance.YLen) / m_CurRows);
+        m_CurColumns = Mathf.CeilToInt((float)(GameMode.Instance.XLen * GameMode.Instance.YLen) / m_CurRows);
     }
 
-    private void UpdateMineAreaSize(int rows, int lines)
+    private void UpdateMineAreaSize(int rows, int columns)
     {
         m_GLGMineArea.constraint = GridLayoutGroup.Constraint.FixedRowCount;
         m_GLGMineArea.constraintCount = rows;
 
 
         RectTransform rectTransform = m_GLGMineArea.transform.GetComponent<RectTransform>();
-        rectTransform.sizeDelta = new Vector2(m_GLGMineArea.cellSize.x * lines + m_GLGMineArea.spacing.x * (lines - 1), m_GLGMineArea.cellSize.y * rows + m_GLGMineArea.spacing.y * (rows - 1)) + new Vector2(m_GLGMineArea.padding.left + m_GLGMineArea.padding.right, m_GLGMineArea.padding.top + m_GLGMineArea.padding.bottom);
+        rectTransform.sizeDelta = new Vector2(m_GLGMineArea.cellSize.x * columns + m_GLGMineArea.spacing.x * (columns - 1), m_GLGMineArea.cellSize.y * rows + m_GLGMineArea.spacing.y * (rows - 1)) + new Vector2(m_GLGMineArea.padding.left + m_GLGMineArea.padding.right, m_GLGMineArea.padding.top + m_GLGMineArea.padding.bottom);
 
         RectTransform mineViewRect = m_SRMineArea.GetComponent<RectTransform>();
         m_SRMineArea.horizontal = rectTransform.sizeDelta.x >= mineViewRect.rect.width;
@@ -338,7 +338,7 @@ public class GamePlay : MonoBehaviour
             }
         }
         //右上方
-        if (x <= m_CurLines - 2 && y >= 1)
+        if (x <= m_CurColumns - 2 && y >= 1)
         {
             int id = ConvertCoord2Idx(x + 1, y - 1);
 
@@ -370,7 +370,7 @@ public class GamePlay : MonoBehaviour
         }
 
         //右方
-        if (x <= m_CurLines - 2)
+        if (x <= m_CurColumns - 2)
         {
             int id = ConvertCoord2Idx(x + 1, y);
 
@@ -419,7 +419,7 @@ public class GamePlay : MonoBehaviour
 
 
         //右下方
-        if (x <= m_CurLines - 2 && y <= m_CurRows - 2)
+        if (x <= m_CurColumns - 2 && y <= m_CurRows - 2)
         {
             int id = ConvertCoord2Idx(x + 1, y + 1);
 
@@ -588,7 +588,7 @@ public class GamePlay : MonoBehaviour
             OpenItemRecursively(x, y - 1);
         }
         //右上方
-        if (x <= m_CurLines - 2 && y >= 1)
+        if (x <= m_CurColumns - 2 && y >= 1)
         {
             OpenItemRecursively(x + 1, y - 1);
         }
@@ -601,7 +601,7 @@ public class GamePlay : MonoBehaviour
         }
 
         //右方
-        if (x <= m_CurLines - 2)
+        if (x <= m_CurColumns - 2)
         {
             OpenItemRecursively(x + 1, y);
         }
@@ -620,7 +620,7 @@ public class GamePlay : MonoBehaviour
 
 
         //右下方
-        if (x <= m_CurLines - 2 && y <= m_CurRows - 2)
+        if (x <= m_CurColumns - 2 && y <= m_CurRows - 2)
         {
             OpenItemRecursively(x + 1, y + 1);
         }
@@ -659,7 +659,7 @@ public class GamePlay : MonoBehaviour
 
     private void OpenFirstEmptyItem()
     {
-        for (int i = m_CurLines / 2; i < m_CurLines; i++)
+        for (int i = m_CurColumns / 2; i < m_CurColumns; i++)
         {
             for (int j = m_CurRows / 2; j < m_CurRows; j++)
             {
@@ -675,7 +675,7 @@ public class GamePlay : MonoBehaviour
 
     private System.Collections.IEnumerator PlayLoseAnim()
     {
-        for (int i = 0; i < m_CurLines; i++)
+        for (int i = 0; i < m_CurColumns; i++)
         {
             for (int j = 0; j < m_CurRows; j++)
             {
@@ -729,11 +729,11 @@ public class GamePlay : MonoBehaviour
         m_CurStatus = EGameStatus.Start;
 
         int curRows = m_CurRows;
-        int curLines = m_CurLines;
+        int curColumns = m_CurColumns;
         m_MineMap = GetNewMap();
 
         //存档的棋盘大小与新地图不同时，重建按钮
-        if (curRows != m_CurRows || curLines != m_CurLines)
+        if (curRows != m_CurRows || curColumns != m_CurColumns)
         {
             for (int i = 0; i < m_ItemLst.Count; i++)
             {
@@ -741,7 +741,7 @@ public class GamePlay : MonoBehaviour
             }
             m_ItemLst.Clear();
             InitMineAreaNode(m_MineMap.HorizontalCount, m_MineMap.VerticalCount);
-            UpdateMineAreaSize(m_CurRows, m_CurLines);
+            UpdateMineAreaSize(m_CurRows, m_CurColumns);
         }
 
         for (int i = 0; i < m_ItemLst.Count; i++)
@@ -846,7 +846,7 @@ public class GamePlay : MonoBehaviour
     /// </summary>
     private void OpenMap()
     {
-        MineMap mineMap = new MineMap(m_CurLines, m_CurRows, GameMode.Instance.MineCount);
+        MineMap mineMap = new MineMap(m_CurColumns, m_CurRows, GameMode.Instance.MineCount);
 
         Debug.LogFormat("{0}", mineMap.ToString());
     }
