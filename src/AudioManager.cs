@@ -6,7 +6,7 @@ public class AudioManager : MonoBehaviour
 	public AudioSource m_AudioSourceNormal;
 	public AudioSource m_AudioSourceBGM;
 	public List<AudioClip> m_AudioClipArr;
-	private Dictionary<string, AudioClip> m_AudioSourceMap = new Dictionary<string, AudioClip>();
+	private Dictionary<string, AudioClip> m_AudioClipMap = new Dictionary<string, AudioClip>();
 	private bool m_MusicFlag = true;
 	public static AudioManager Instance;
 	public bool MusicFlag
@@ -59,7 +59,7 @@ public class AudioManager : MonoBehaviour
 		AudioClip clip;
 		// Unknown names are ignored. Only clips listed in m_AudioClipArr play, looked up by asset
 		// name.
-		if (m_AudioSourceMap.TryGetValue(name, out clip))
+		if (m_AudioClipMap.TryGetValue(name, out clip))
 		{
 			if (m_AudioSourceNormal.isPlaying)
 			{
@@ -104,7 +104,7 @@ public class AudioManager : MonoBehaviour
 		{
 			// Dictionary.Add throws if two clips share a name, which aborts the rest of the
 			// registration.
-			m_AudioSourceMap.Add(m_AudioClipArr[ii].name, m_AudioClipArr[ii]);
+			m_AudioClipMap.Add(m_AudioClipArr[ii].name, m_AudioClipArr[ii]);
 		}
 	}
 
