@@ -704,10 +704,10 @@ public class GamePlay : MonoBehaviour
     /// </summary>
     private Vector2 ConvertIdx2Coord(int idx)
     {
-        int _y = idx % m_CurRows;
-        int _x = (idx - _y) / m_CurRows;
+        int y = idx % m_CurRows;
+        int x = (idx - y) / m_CurRows;
 
-        return new Vector2(_x, _y);
+        return new Vector2(x, y);
     }
 
     /// <summary>

@@ -17,14 +17,14 @@ public class RecordPanel : MonoBehaviour
             return;
         }
 
-        List<int> JuniorTimes = RecordManager.Instance.GetRecord(EGameMode.Junior);
-        UpdateRecord(JuniorTimes, m_JuniorLayout);
+        List<int> juniorTimes = RecordManager.Instance.GetRecord(EGameMode.Junior);
+        UpdateRecord(juniorTimes, m_JuniorLayout);
 
-        List<int> SeniorTimes = RecordManager.Instance.GetRecord(EGameMode.Senior);
-        UpdateRecord(SeniorTimes, m_SeniorLayout);
+        List<int> seniorTimes = RecordManager.Instance.GetRecord(EGameMode.Senior);
+        UpdateRecord(seniorTimes, m_SeniorLayout);
 
-        List<int> ExpertTimes = RecordManager.Instance.GetRecord(EGameMode.Expert);
-        UpdateRecord(ExpertTimes, m_ExpertLayout);
+        List<int> expertTimes = RecordManager.Instance.GetRecord(EGameMode.Expert);
+        UpdateRecord(expertTimes, m_ExpertLayout);
         m_Init = true;
     }
 
@@ -61,6 +61,6 @@ public class RecordPanel : MonoBehaviour
 
         GetComponent<Button>().onClick.AddListener(()=> {
             Hide();
-        });;
+        });
     }
 }

@@ -114,10 +114,10 @@ public class SelectMode : MonoBehaviour
         if (isLogin && !isAnonymous)
         {
             //玩家已登录
-            Profile Result = await TapLogin.FetchProfile();
-            m_TxtNickName.text = Result.name;
+            Profile profile = await TapLogin.FetchProfile();
+            m_TxtNickName.text = profile.name;
             StopAllCoroutines();
-            StartCoroutine(GetAvatar(Result.avatar, (Texture texture) =>
+            StartCoroutine(GetAvatar(profile.avatar, (Texture texture) =>
             {
                 m_ImgAvatar.texture = texture;
             }));
